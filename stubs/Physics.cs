@@ -1,0 +1,260 @@
+// Stand-in for the Unity engine: plain physics (velocities, overlaps, raycasts, no collision
+// response) and the main camera's perspective projection.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    [Flags]
+    public enum RigidbodyConstraints
+    {
+        None = 0,
+        FreezePositionX = 2,
+        FreezePositionY = 4,
+        FreezePositionZ = 8,
+        FreezeRotationX = 16,
+        FreezeRotationY = 32,
+        FreezeRotationZ = 64,
+        FreezePosition = 14,
+        FreezeRotation = 112,
+        FreezeAll = 126
+    }
+
+    public class Rigidbody : Component
+    {
+        public Vector3 velocity;
+        public Vector3 angularVelocity;
+        public float mass = 1;
+        public bool isKinematic;
+        public bool useGravity = true;
+        public RigidbodyConstraints constraints;
+
+        public Vector3 position => transform.position;
+
+        public void AddForce(Vector3 force) => velocity += force / mass * Time.fixedDeltaTime;
+
+        /// <summary>Pushes away from the point, weaker with distance, nothing past radius.</summary>
+        public void AddExplosionForce(float force, Vector3 point, float radius)
+        {
+            var away = transform.position - point;
+            if (away.magnitude <= radius) AddForce(away.normalized * force * (1 - away.magnitude / radius));
+        }
+
+        internal void Move(float dt)
+        {
+            if (isKinematic) return;
+            if (useGravity) velocity += Physics.gravity * dt;
+            var step = velocity * dt;
+            if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) step.x = 0;
+            if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) step.y = 0;
+            if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) step.z = 0;
+            transform.position += step;
+        }
+    }
+
+    public class Collider : Component
+    {
+        public bool enabled = true;
+        public bool isTrigger;
+        public Vector3 center;
+
+        public Rigidbody attachedRigidbody
+        {
+            get
+            {
+                for (var t = transform; t != null; t = t.parent)
+                {
+                    var rb = t.GetComponent<Rigidbody>();
+                    if (rb != null) return rb;
+                }
+                return null;
+            }
+        }
+
+        /// <summary>The world box around the collider.</summary>
+        public virtual Bounds bounds => Box(center, Vector3.zero);
+
+        protected Bounds Box(Vector3 localCenter, Vector3 localSize)
+        {
+            var corners = new List<Vector3>();
+            for (int i = 0; i < 8; i++)
+            {
+                var corner = new Vector3((i & 1) == 0 ? -0.5f : 0.5f, (i & 2) == 0 ? -0.5f : 0.5f, (i & 4) == 0 ? -0.5f : 0.5f);
+                corners.Add(transform.TransformPoint(localCenter + Vector3.Scale(corner, localSize)));
+            }
+            return new Bounds(corners.Aggregate(Vector3.Min), corners.Aggregate(Vector3.Max));
+        }
+
+        protected float Widest
+        {
+            get
+            {
+                var s = transform.lossyScale;
+                return Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
+            }
+        }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 size = Vector3.one;
+
+        public override Bounds bounds => Box(center, size);
+    }
+
+    public class SphereCollider : Collider
+    {
+        public float radius = 0.5f;
+
+        public override Bounds bounds
+        {
+            get
+            {
+                var c = transform.TransformPoint(center);
+                var r = Vector3.one * radius * Widest;
+                return new Bounds(c - r, c + r);
+            }
+        }
+    }
+
+    public class CapsuleCollider : Collider
+    {
+        public float radius = 0.5f;
+        public float height = 2;
+        /// <summary>The axis of the capsule: 0 x, 1 y, 2 z.</summary>
+        public int direction = 1;
+
+        public override Bounds bounds
+        {
+            get
+            {
+                var axis = direction == 0 ? new Vector3(1, 0, 0) : direction == 1 ? Vector3.up : Vector3.forward;
+                var half = axis * Math.Max(0, height / 2 - radius);
+                Vector3 a = transform.TransformPoint(center + half), b = transform.TransformPoint(center - half);
+                var r = Vector3.one * radius * Widest;
+                return new Bounds(Vector3.Min(a, b) - r, Vector3.Max(a, b) + r);
+            }
+        }
+    }
+
+    public class Collider2D : Behaviour
+    {
+        public Bounds bounds;
+    }
+
+    public class Collision
+    {
+        public Collider collider;
+        public GameObject gameObject => collider.gameObject;
+        public Transform transform => collider.transform;
+    }
+
+    public static class Physics
+    {
+        public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+        static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+        static readonly HashSet<(Collider, Collider)> ignored = new HashSet<(Collider, Collider)>();
+
+        static List<Collider> Colliders() =>
+            Engine.Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled).ToList();
+
+        public static void IgnoreCollision(Collider a, Collider b, bool ignore = true)
+        {
+            if (ignore)
+            {
+                ignored.Add((a, b));
+                ignored.Add((b, a));
+            }
+            else
+            {
+                ignored.Remove((a, b));
+                ignored.Remove((b, a));
+            }
+        }
+
+        /// <summary>Moves the bodies, then tells both sides of each pair that has just begun to overlap.</summary>
+        internal static void Simulate(float dt)
+        {
+            foreach (var rb in Engine.Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody>()).ToList())
+            {
+                rb.Move(dt);
+            }
+            var all = Colliders();
+            var now = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < all.Count; i++)
+            {
+                for (int j = i + 1; j < all.Count; j++)
+                {
+                    Collider a = all[i], b = all[j];
+                    if (a.attachedRigidbody == null && b.attachedRigidbody == null) continue;
+                    if (a.attachedRigidbody != null && a.attachedRigidbody == b.attachedRigidbody) continue;
+                    if (ignored.Contains((a, b)) || !a.bounds.Intersects(b.bounds)) continue;
+                    now.Add((a, b));
+                    if (touching.Contains((a, b))) continue;
+                    if (a.isTrigger || b.isTrigger)
+                    {
+                        Engine.Message(a.gameObject, "OnTriggerEnter", b);
+                        Engine.Message(b.gameObject, "OnTriggerEnter", a);
+                    }
+                    else
+                    {
+                        Engine.Message(a.gameObject, "OnCollisionEnter", new Collision { collider = b });
+                        Engine.Message(b.gameObject, "OnCollisionEnter", new Collision { collider = a });
+                    }
+                }
+            }
+            touching.Clear();
+            touching.UnionWith(now);
+        }
+
+        /// <summary>The nearest collider that the ray meets within maxDistance.</summary>
+        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
+        {
+            hit = default;
+            float best = maxDistance;
+            foreach (var c in Colliders())
+            {
+                float d = c.bounds.Enter(ray);
+                if (d < 0 || d > best) continue;
+                best = d;
+                hit = new RaycastHit { collider = c, distance = d, point = ray.origin + ray.direction * d };
+            }
+            return hit.collider != null;
+        }
+
+        public static Collider[] OverlapSphere(Vector3 position, float radius)
+        {
+            var sphere = new Bounds(position - Vector3.one * radius, position + Vector3.one * radius);
+            return Colliders().Where(c => c.bounds.Intersects(sphere)).ToArray();
+        }
+    }
+
+    public class Camera : Behaviour
+    {
+        public float fieldOfView = 60;
+
+        /// <summary>The first enabled camera tagged MainCamera.</summary>
+        public static Camera main => GameObject.FindGameObjectsWithTag("MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
+
+        float Height => (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
+        float Aspect => (float)Screen.width / Screen.height;
+
+        /// <summary>x and y from 0 to 1 across the view, z the depth in front of the camera.</summary>
+        public Vector3 WorldToViewportPoint(Vector3 p)
+        {
+            var local = Quaternion.Inverse(transform.rotation) * (p - transform.position);
+            return new Vector3((local.x / (local.z * Height * Aspect) + 1) / 2, (local.y / (local.z * Height) + 1) / 2, local.z);
+        }
+
+        public Vector3 ViewportToScreenPoint(Vector3 v) => new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
+
+        public Vector3 WorldToScreenPoint(Vector3 p) => ViewportToScreenPoint(WorldToViewportPoint(p));
+
+        public Ray ScreenPointToRay(Vector3 s)
+        {
+            var local = new Vector3((2 * s.x / Screen.width - 1) * Height * Aspect, (2 * s.y / Screen.height - 1) * Height, 1);
+            return new Ray(transform.position, transform.rotation * local);
+        }
+    }
+}
