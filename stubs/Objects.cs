@@ -46,8 +46,10 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject.kept = true;
         }
 
-        public static T FindObjectOfType<T>() where T : Object =>
-            Engine.Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().FirstOrDefault();
+        public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
+
+        public static T[] FindObjectsOfType<T>(bool includeInactive = false) where T : Object =>
+            Engine.Live().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
     }
 
     public class ScriptableObject : Object

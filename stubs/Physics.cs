@@ -26,6 +26,8 @@ namespace UnityEngine
         public Vector3 velocity;
         public Vector3 angularVelocity;
         public float mass = 1;
+        /// <summary>Share of its speed a body loses each second; it stands in for the floor's friction.</summary>
+        public float drag;
         public bool isKinematic;
         public bool useGravity = true;
         public RigidbodyConstraints constraints;
@@ -45,6 +47,7 @@ namespace UnityEngine
         {
             if (isKinematic) return;
             if (useGravity) velocity += Physics.gravity * dt;
+            velocity *= Math.Max(0, 1 - drag * dt);
             var step = velocity * dt;
             if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) step.x = 0;
             if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) step.y = 0;
