@@ -16,6 +16,11 @@ public class HealthPickUp : PickupBase {
             int max = GameController.instance.maxLife;
             int life = GameController.instance.PlayerLife + addedLife;
 
+            // In the tutorial, taking the health pickup moves on to the multiplier phase.
+            if (TutorialController.Instance.tutorialActive)
+            {
+                TutorialController.Instance.phaseMultiplier();
+            }
 
             // Life is capped at maxLife; a pickup that would reach or pass the cap sets life to
             // exactly maxLife.
