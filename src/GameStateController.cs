@@ -333,11 +333,12 @@ public class GameStateController : MonoBehaviour
     }
 
     /// <summary>
-    /// Closing the score screen opens the upgrade screen, which advances the stage.
+    /// Closing the score screen opens the second upgrade screen, the one UpgradeSystem.chosenUpgrade
+    /// closes, which advances the stage.
     /// </summary>
     public void hideScore()
     {
-        showUpgrade();
+        showUpgrade2();
     }
 
     public void resetScoreVars()
