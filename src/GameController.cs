@@ -277,11 +277,11 @@ public class GameController : MonoBehaviour
             GameObject gameObject1 = WaveController.instance.GetPooledObject("damagetext");
             gameObject1.GetComponent<DamageNumber>().rootPosition = position;
             // Each stage spans five waves, so stage 2 ends at index 10 and the loop reads waves[9]
-            // down to waves[6]; stage 1 needs at least five wave entries.
+            // down to waves[5]; stage 1 needs at least five wave entries.
             var wave = scoreVars.stageNumber * 5;
             float enemiesInWave = 0;
-            // Only four of the stage's waves are summed (i = 1..4), not all five.
-            for (int i = 1; i < 5; i++)
+            // All five of the stage's waves are summed (i = 1..5).
+            for (int i = 1; i <= 5; i++)
             {
                 enemiesInWave += WaveController.instance.waves[wave - i].numberOfFootman +
                                  WaveController.instance.waves[wave - i].numberOfSpinurai;
