@@ -480,13 +480,12 @@ public class LaserEyes : MonoBehaviour
 
     public void BossDeath()
     {
-        // The score text is written before bossScore is added, so it shows the total without this
-        // boss.
-        GameController.instance.scoreText.text = "Score: " + GameController.instance.PlayerScore.ToString();
         animator.Play("die1");
         Destroy(gameObject);
         GameController.instance.scoreVars.bossScore += bossScore;
         GameController.instance.PlayerScore += bossScore;
+        // The score text is written after bossScore is added, so it shows the total with this boss.
+        GameController.instance.scoreText.text = "Score: " + GameController.instance.PlayerScore.ToString();
         // Only a kill on wave 20 ends the run and clears the stage and wave counters.
         if (GameController.instance.scoreVars.currentWave == 20) {
             GameStateController.instance.showScore();
