@@ -89,8 +89,8 @@ public class NewPickupController : MonoBehaviour
         {
             // rangeSqr, a squared distance, is used here as the scatter radius.
             Vector3 pos = RandomCircle(position, rangeSqr);
-            // Picks from the shared list, not from the point's own pickups.
-            GameObject pick = pickups[Random.Range(0, pickups.Length)];
+            // Picks from the point's own pickups, which Start fills from the shared list when empty.
+            GameObject pick = p.pickups[Random.Range(0, p.pickups.Length)];
             Quaternion fix = new Quaternion();
             if (pick.gameObject.name != "HeroShurikenPickup")
             {
