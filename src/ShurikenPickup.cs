@@ -29,8 +29,8 @@ public class ShurikenPickup : PickupBase {
 			// Counts from 0 through i inclusive, so 16 × 1 spawns 17 shuriken.
 			for (int i = shurikenAmount * amountMultiplier, j = 0; j <= i; j++)
 			{
-				Instantiate(shuriken, player.transform.position, Quaternion.identity);
-                shuriken.GetComponent<Shuriken>().id = j;
+				GameObject newShuriken = Instantiate(shuriken, player.transform.position, Quaternion.identity);
+                newShuriken.GetComponent<Shuriken>().id = j;
 			}
 
 			Destroy(this.gameObject);
