@@ -1,0 +1,46 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test gets a fresh world in the menu of the example host.</summary>
+public abstract class GameTest
+{
+    protected readonly Host host = new Host(TextWriter.Null);
+
+    protected GameTest()
+    {
+        PlayerPrefs.DeleteAll();
+        host.Start();
+    }
+
+    protected static GameController Game => GameController.instance;
+    protected static WaveController Waves => WaveController.instance;
+    protected static GameObject Player => GameObject.Find("Player");
+    protected static PlayerBase Hero => Player.GetComponent<PlayerBase>();
+
+    /// <summary>Play from the menu, then let the arena's scripts start.</summary>
+    protected void StartRun(string button = "Play")
+    {
+        host.Run("click " + button);
+        host.Wait(0.1f);
+    }
+
+    protected static T Find<T>(string name) where T : Component =>
+        Object.FindObjectsOfType<T>(true).First(c => c.name == name);
+
+    protected static string TextOf(string name) => Find<Text>(name).text;
+
+    protected static bool Shown(string name) => GameObject.Find(name) != null;
+
+    protected static GameObject[] Enemies => GameObject.FindGameObjectsWithTag("Enemy");
+
+    /// <summary>Puts every live enemy back in its pool, as a kill does, without the kill's score.</summary>
+    protected static void ClearEnemies()
+    {
+        foreach (var e in Enemies) Waves.RemoveEnemy(e, 0);
+    }
+}
