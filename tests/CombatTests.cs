@@ -121,7 +121,10 @@ public class CombatTests : GameTest
     public void ATouchCostsLifeKnocksBackAndShakesTheCamera()
     {
         var rest = Camera.main.transform.position;
-        EnemyAt(new Vector3(0.8f, 1, 0)).GetComponent<EnemySamurai>().enabled = false;
+        var enemy = EnemyAt(new Vector3(0.8f, 1, 0));
+        enemy.GetComponent<EnemySamurai>().enabled = false;
+        enemy.GetComponent<Rigidbody>().velocity = Vector3.zero;
+        foreach (var other in Enemies) if (other != enemy) Waves.RemoveEnemy(other, 0);
         host.Wait(0.1f);
         Assert.Equal(89, Game.PlayerLife);
         Assert.Equal(PlayerBase.PlayerState.KnockedBack, Hero.currentState);
