@@ -29,6 +29,22 @@ public abstract class GameTest
         host.Wait(0.1f);
     }
 
+    /// <summary>Runs frames until the condition holds, at most the given seconds.</summary>
+    protected void Until(System.Func<bool> condition, float seconds)
+    {
+        for (float t = 0; t < seconds && !condition(); t += Engine.FrameTime) host.Frame();
+        Assert.True(condition());
+    }
+
+    /// <summary>Holds the left button until the condition holds, then releases it.</summary>
+    protected void HoldUntil(System.Func<bool> condition, float seconds)
+    {
+        Input.mouseButtonHeld = true;
+        Until(condition, seconds);
+        Input.mouseButtonHeld = false;
+        host.Frame();
+    }
+
     protected static T Find<T>(string name) where T : Component =>
         Object.FindObjectsOfType<T>(true).First(c => c.name == name);
 
