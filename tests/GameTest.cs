@@ -54,6 +54,14 @@ public abstract class GameTest
 
     protected static GameObject[] Enemies => GameObject.FindGameObjectsWithTag("Enemy");
 
+    /// <summary>No more waves: the spawning stops and the enemies go.</summary>
+    protected static void StopWaves()
+    {
+        Waves.enabled = false;
+        Waves.StopAllCoroutines();
+        ClearEnemies();
+    }
+
     /// <summary>Puts every live enemy back in its pool, as a kill does, without the kill's score.</summary>
     protected static void ClearEnemies()
     {

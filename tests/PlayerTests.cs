@@ -6,8 +6,7 @@ public class PlayerTests : GameTest
     public PlayerTests()
     {
         StartRun();
-        Waves.enabled = false;
-        ClearEnemies();
+        StopWaves();
     }
 
     static float Travelled => Vector3.Distance(Player.transform.position, new Vector3(0, 1, 0));

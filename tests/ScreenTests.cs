@@ -7,8 +7,7 @@ public class ScreenTests : GameTest
     public ScreenTests()
     {
         StartRun();
-        Waves.enabled = false;
-        ClearEnemies();
+        StopWaves();
     }
 
     static GameStateController Screens => GameStateController.instance;
