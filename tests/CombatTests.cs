@@ -60,6 +60,31 @@ public class CombatTests : GameTest
     }
 
     [Fact]
+    public void AfterTheLastWaveTheCountWrapsWithoutANotice()
+    {
+        Waves.nextWave = 9;
+        Waves.StopAllCoroutines();
+        ClearEnemies();
+        var notices = SoundController.instance.newWave.played.Count;
+        host.Wait(1.2f);
+        Assert.Equal(0, Waves.nextWave);
+        Assert.Equal(notices, SoundController.instance.newWave.played.Count);
+        Assert.False(Shown("ScoreScreen"));
+    }
+
+    [Fact]
+    public void AnEmptyPoolOrAnUnknownNameGivesNothing()
+    {
+        for (int i = 0; i < 6; i++) Assert.NotNull(Waves.GetPooledObject("footman"));
+        Assert.Null(Waves.GetPooledObject("footman"));
+        Assert.Null(Waves.GetPooledObject("ninja"));
+        var before = Enemies.Length;
+        Waves.SpawnEnemy("footman");
+        Waves.SpawnEnemy("ninja");
+        Assert.Equal(before, Enemies.Length);
+    }
+
+    [Fact]
     public void TheBossWaveShowsTheBossBar()
     {
         Waves.nextWave = 8;
@@ -114,6 +139,7 @@ public class CombatTests : GameTest
         Assert.True(GameObject.Find("Explosion(Clone)"));
         host.Wait(3);
         Assert.False(body.activeSelf);
+        Assert.DoesNotContain(Object.FindObjectsOfType<UnityEngine.UI.Text>(), t => t.name == "DamageText(Clone)");
         Assert.False(GameObject.Find("Explosion(Clone)"));
     }
 
