@@ -24,7 +24,6 @@ namespace UnityEngine
         public Vector3 normalized => magnitude > 1e-5f ? From(Num.Vector3.Normalize(N)) : zero;
 
         public static float Distance(Vector3 a, Vector3 b) => Num.Vector3.Distance(a.N, b.N);
-        public static float Dot(Vector3 a, Vector3 b) => Num.Vector3.Dot(a.N, b.N);
         public static Vector3 Cross(Vector3 a, Vector3 b) => From(Num.Vector3.Cross(a.N, b.N));
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => From(Num.Vector3.Lerp(a.N, b.N, Mathf.Clamp01(t)));
@@ -37,12 +36,11 @@ namespace UnityEngine
         {
             float d = from.magnitude * to.magnitude;
             if (d < 1e-10f) return 0;
-            return (float)Math.Acos(Mathf.Clamp(Dot(from, to) / d, -1, 1)) * Mathf.Rad2Deg;
+            return (float)Math.Acos(Mathf.Clamp(Num.Vector3.Dot(from.N, to.N) / d, -1, 1)) * Mathf.Rad2Deg;
         }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator *(float d, Vector3 a) => a * d;
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
@@ -214,7 +212,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public float distance;
         public Collider collider;
         public Transform transform => collider == null ? null : collider.transform;
     }
@@ -225,7 +222,6 @@ namespace UnityEngine
 
         public Bounds(Vector3 min, Vector3 max) { this.min = min; this.max = max; }
 
-        public Vector3 center => (min + max) / 2;
         public Vector3 size => max - min;
 
         public bool Intersects(Bounds o) =>

@@ -178,7 +178,7 @@ namespace UnityEngine
 
         public Quaternion localRotation { get => localRotationValue; set => localRotationValue = value.Normalized; }
 
-        public Transform parent { get => parentTransform; set => SetParent(value); }
+        public Transform parent => parentTransform;
         public Transform root => parent == null ? this : parent.root;
         public int childCount => children.Count;
 

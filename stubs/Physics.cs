@@ -25,7 +25,6 @@ namespace UnityEngine
     {
         public Vector3 velocity;
         public Vector3 angularVelocity;
-        public float mass = 1;
         /// <summary>Share of its speed a body loses each second; it stands in for the floor's friction.</summary>
         public float drag;
         public bool isKinematic;
@@ -34,7 +33,8 @@ namespace UnityEngine
 
         public Vector3 position => transform.position;
 
-        public void AddForce(Vector3 force) => velocity += force / mass * Time.fixedDeltaTime;
+        /// <summary>A push over one fixed step, on a body of mass 1.</summary>
+        public void AddForce(Vector3 force) => velocity += force * Time.fixedDeltaTime;
 
         /// <summary>Pushes away from the point, weaker with distance, nothing past radius.</summary>
         public void AddExplosionForce(float force, Vector3 point, float radius)
@@ -150,7 +150,6 @@ namespace UnityEngine
     {
         public Collider collider;
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
     }
 
     public static class Physics
@@ -162,18 +161,10 @@ namespace UnityEngine
         static List<Collider> Colliders() =>
             Engine.Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled).ToList();
 
-        public static void IgnoreCollision(Collider a, Collider b, bool ignore = true)
+        public static void IgnoreCollision(Collider a, Collider b)
         {
-            if (ignore)
-            {
-                ignored.Add((a, b));
-                ignored.Add((b, a));
-            }
-            else
-            {
-                ignored.Remove((a, b));
-                ignored.Remove((b, a));
-            }
+            ignored.Add((a, b));
+            ignored.Add((b, a));
         }
 
         /// <summary>Moves the bodies, then tells both sides of each pair that has just begun to overlap.</summary>
@@ -221,7 +212,7 @@ namespace UnityEngine
                 float d = c.bounds.Enter(ray);
                 if (d < 0 || d > best) continue;
                 best = d;
-                hit = new RaycastHit { collider = c, distance = d, point = ray.origin + ray.direction * d };
+                hit = new RaycastHit { collider = c, point = ray.origin + ray.direction * d };
             }
             return hit.collider != null;
         }
