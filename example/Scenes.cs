@@ -25,9 +25,10 @@ public static class Scenes
 
     public static void Register()
     {
-        playerStats = Stats();
-        defaultPlayerStats = Stats();
+        playerStats = Stats("PlayerStats");
+        defaultPlayerStats = Stats("DefaultPlayerStats");
         scoreVars = ScriptableObject.CreateInstance<ScoreVars>();
+        scoreVars.name = "ScoreVars";
         upgrades = new[] { "Dash Cooldown", "Dash Distance", "Health Regen", "Health", "Walking Speed" }.Select(n =>
         {
             var u = ScriptableObject.CreateInstance<Upgrade>();
@@ -43,9 +44,10 @@ public static class Scenes
         Engine.AddScene(End, BuildEnd);
     }
 
-    static PlayerStats Stats()
+    static PlayerStats Stats(string name)
     {
         var s = ScriptableObject.CreateInstance<PlayerStats>();
+        s.name = name;
         s.maxHealth = 100;
         s.healthRegen = 1;
         s.dashDistance = 8;

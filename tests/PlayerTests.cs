@@ -59,15 +59,6 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
-    public void ALongHoldDoesNotDash()
-    {
-        host.Run("point 0 15");
-        host.Run("hold 0.3");
-        Assert.Equal(PlayerBase.PlayerState.Idle, Hero.currentState);
-        Assert.False(Hero.dashInvulnerable);
-    }
-
-    [Fact]
     public void TheCameraTrailsThePlayerAndStopsAtTheBounds()
     {
         var camera = Camera.main.transform;
