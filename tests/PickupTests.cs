@@ -45,7 +45,8 @@ public class PickupTests : GameTest
         Until(() => point2.childCount == 1, 8.5f);
         var far = point2.GetChild(0).GetComponent<PickupBase>();
         Assert.Contains(far.name, Prefabs.Select(p => p.name + "(Clone)"));
-        host.Frame();
+        Player.transform.position = new Vector3(12, 1, 12);
+        host.Wait(0.05f);
         Assert.True(far.offscreenIndicator.activeSelf);
         Until(() => Object.FindObjectsOfType<PickupBase>().Any(p => p.transform.parent == null), 15);
         var middle = Object.FindObjectsOfType<PickupBase>().First(p => p.transform.parent == null);
