@@ -161,7 +161,7 @@ namespace UnityEngine
             return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
         }
 
-        public static Color HSVToRGB(float h, float s, float v)
+        internal static Color HSVToRGB(float h, float s, float v)
         {
             float c = v * s, hp = (h * 6) % 6, q = c * (1 - Math.Abs(hp % 2 - 1)), m = v - c;
             float r = 0, g = 0, b = 0;
