@@ -20,11 +20,8 @@ public class CameraShake : MonoBehaviour
     //Shakes the camera for duration seconds by up to amount
     public static void Shake(float duration, float amount)
     {
-        if (instance != null)
-        {
-            instance.shakeTime = duration;
-            instance.shakeAmount = amount;
-        }
+        instance.shakeTime = duration;
+        instance.shakeAmount = amount;
     }
 
     // Runs before every LateUpdate, so CameraBehaviour always starts from the unshaken position.
