@@ -140,6 +140,9 @@ public class GameStateController : MonoBehaviour
 
     public void Reload()
     {
+        // No tutorial on restart, as in Restart.SceneLoad; the kept controller's steps end here.
+        TutorialController.Instance.tutorialActive = false;
+        TutorialController.Instance.StopAllCoroutines();
         SceneManager.LoadScene("Scn_Arena+Pause");
     }
 

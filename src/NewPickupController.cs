@@ -33,6 +33,8 @@ public class NewPickupController : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
+        // The scene's own TutorialController is destroyed on a reload; the kept one stays.
+        tutorialController = TutorialController.Instance;
         foreach (SpawnPoint p in spawnPoints)
         {
             // A spawnRate of zero means a random rate between the two limits; pickups falls back

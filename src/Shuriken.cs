@@ -54,7 +54,8 @@ public class Shuriken : MonoBehaviour
 
     private void OnTriggerEnter(Collider col)
     {
-        if (col.gameObject.tag == "Enemy"){
+        // The boss is tagged Enemy too but is no EnemySamurai; shurikens pass it by.
+        if (col.gameObject.tag == "Enemy" && col.GetComponent<EnemySamurai>()){
             col.GetComponent<EnemySamurai>().DestroyEnemy(30);
             GameController.instance.Explode(transform.position, player.transform.rotation);
         }

@@ -170,6 +170,7 @@ public class UpgradeSystem : MonoBehaviour {
 			case "Health":
 				// The cast truncates: 95 × 1.05 = 99.75 becomes 99.
 				playerStats.maxHealth = (int)(defaultPlayerStats.maxHealth * tmp.upgradeModifier);
+				GameController.instance.maxLife = playerStats.maxHealth;
 				break;
 			case "Walking Speed":
                 playerStats.walkingSpeed = defaultPlayerStats.walkingSpeed * tmp.upgradeModifier;

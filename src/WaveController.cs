@@ -108,12 +108,16 @@ public class WaveController : MonoBehaviour
 
     public float slicedBodyTime;
 
+    void Awake()
+    {
+        instance = this;
+    }
+
     /// <summary>
     /// Needs scene objects named "Player", "TutorialController", "PooledGameObjects" and "GameUI".
     /// </summary>
     void Start()
     {
-        instance = this;
         waveCountdown = timeBetweenWaves;
 
         GameController.instance.NewWave();
