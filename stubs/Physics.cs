@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: plain physics (velocities, overlaps, raycasts, no collision
-// response) and the main camera's perspective projection.
+// Stand-in for the Unity engine: plain physics (velocities, overlaps, raycasts; the only response
+// stops a body at a wall, floor or ground) and the main camera's perspective projection.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -167,14 +167,29 @@ namespace UnityEngine
             ignored.Add((b, a));
         }
 
-        /// <summary>Moves the bodies, then tells both sides of each pair that has just begun to overlap.</summary>
+        static bool Live(Collider c) => !c.destroyed && c.enabled && c.gameObject.activeInHierarchy;
+
+        /// <summary>Moves the bodies, in steps short enough not to pass through a wall, and stops them at
+        /// walls and floors; then tells both sides of each pair that has just begun to overlap, while
+        /// both are still enabled and active.</summary>
         internal static void Simulate(float dt)
         {
+            var all = Colliders();
+            var solids = all.Where(c => !c.isTrigger && c.attachedRigidbody == null).ToList();
             foreach (var rb in Engine.Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody>()).ToList())
             {
-                rb.Move(dt);
+                var shape = all.Where(c => !c.isTrigger && c.attachedRigidbody == rb).ToList();
+                int steps = Math.Max(1, (int)Math.Ceiling(rb.velocity.magnitude * dt / 0.25f));
+                for (int i = 0; i < steps; i++)
+                {
+                    rb.Move(dt / steps);
+                    if (rb.isKinematic) continue;
+                    foreach (var body in shape)
+                    {
+                        foreach (var solid in solids.Where(c => !ignored.Contains((body, c)))) PushOut(body, solid);
+                    }
+                }
             }
-            var all = Colliders();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < all.Count; i++)
             {
@@ -183,23 +198,41 @@ namespace UnityEngine
                     Collider a = all[i], b = all[j];
                     if (a.attachedRigidbody == null && b.attachedRigidbody == null) continue;
                     if (a.attachedRigidbody != null && a.attachedRigidbody == b.attachedRigidbody) continue;
-                    if (ignored.Contains((a, b)) || !a.bounds.Intersects(b.bounds)) continue;
+                    if (!Live(a) || !Live(b) || ignored.Contains((a, b)) || !a.bounds.Intersects(b.bounds)) continue;
                     now.Add((a, b));
                     if (touching.Contains((a, b))) continue;
-                    if (a.isTrigger || b.isTrigger)
+                    bool trigger = a.isTrigger || b.isTrigger;
+                    Engine.Message(a.gameObject, trigger ? "OnTriggerEnter" : "OnCollisionEnter", trigger ? b : new Collision { collider = b });
+                    if (Live(a) && Live(b))
                     {
-                        Engine.Message(a.gameObject, "OnTriggerEnter", b);
-                        Engine.Message(b.gameObject, "OnTriggerEnter", a);
-                    }
-                    else
-                    {
-                        Engine.Message(a.gameObject, "OnCollisionEnter", new Collision { collider = b });
-                        Engine.Message(b.gameObject, "OnCollisionEnter", new Collision { collider = a });
+                        Engine.Message(b.gameObject, trigger ? "OnTriggerEnter" : "OnCollisionEnter", trigger ? a : new Collision { collider = a });
                     }
                 }
             }
             touching.Clear();
             touching.UnionWith(now);
+        }
+
+        /// <summary>Puts the body back out of the solid the shortest way, to just inside its surface so
+        /// that the contact holds; a body that was moving into the solid stops there.</summary>
+        static void PushOut(Collider body, Collider solid)
+        {
+            const float skin = 0.001f;
+            Bounds a = body.bounds, b = solid.bounds;
+            if (!a.Intersects(b)) return;
+            float[] outward = { b.max.x - a.min.x, b.max.y - a.min.y, b.max.z - a.min.z };
+            float[] inward = { a.max.x - b.min.x, a.max.y - b.min.y, a.max.z - b.min.z };
+            int axis = 0;
+            float best = float.MaxValue, sign = 1;
+            for (int i = 0; i < 3; i++)
+            {
+                if (outward[i] < best) (axis, best, sign) = (i, outward[i], 1);
+                if (inward[i] < best) (axis, best, sign) = (i, inward[i], -1);
+            }
+            var rb = body.attachedRigidbody;
+            var normal = new Vector3(axis == 0 ? sign : 0, axis == 1 ? sign : 0, axis == 2 ? sign : 0);
+            if (best > skin) rb.transform.position += normal * (best - skin);
+            if (rb.velocity.x * normal.x + rb.velocity.y * normal.y + rb.velocity.z * normal.z < 0) rb.velocity = Vector3.zero;
         }
 
         /// <summary>The nearest collider that the ray meets within maxDistance.</summary>
