@@ -107,12 +107,13 @@ public class Host
         for (int i = 0; i < Math.Round(seconds / Engine.FrameTime); i++) Frame();
     }
 
-    /// <summary>One frame, with the pointer kept over the point or object aimed at.</summary>
+    /// <summary>One frame, with the pointer kept over the point or object aimed at. A frame that loads
+    /// a scene is followed by the one in which the new scene's scripts start.</summary>
     public void Frame()
     {
         if (aimTarget) aimPoint = aimTarget.transform.position;
         if (Camera.main != null) Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(aimPoint.x, 0, aimPoint.z));
-        Engine.Step();
+        if (Engine.Step()) Frame();
     }
 
     void Point(string[] words)
@@ -145,13 +146,14 @@ public class Host
 
     void Show(string name)
     {
-        var go = UnityEngine.Object.FindObjectsOfType<Transform>(true).Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
+        var go = UnityEngine.Object.FindObjectsOfType<Transform>(true).Select(t => t.gameObject)
+            .OrderByDescending(g => g.activeInHierarchy).FirstOrDefault(g => g.name == name);
         if (go == null)
         {
             output.WriteLine("nothing named " + name);
             return;
         }
-        output.WriteLine($"{go.name} active {go.activeInHierarchy} at {go.transform.position}");
+        output.WriteLine($"{go.name} active {go.activeInHierarchy} at {go.transform.position} rotation {go.transform.eulerAngles}");
         foreach (var c in go.GetComponentsInChildren<Component>().Where(c => c.gameObject == go))
         {
             var fields = c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public).Select(f => f.Name + "=" + Text(f.GetValue(c)));
@@ -182,6 +184,7 @@ public class Host
             if (player) line += $" | player {player.GetComponent<PlayerBase>().currentState} {player.transform.position}";
             line += $" | timeScale {Time.timeScale}";
         }
+        line += $" | volume {AudioListener.volume}";
         var open = Screens.Where(s => GameObject.Find(s) != null).ToArray();
         return line + (open.Length > 0 ? " | showing " + string.Join(", ", open) : "");
     }

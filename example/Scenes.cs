@@ -38,6 +38,7 @@ public static class Scenes
             u.upgradeImage = Asset<Sprite>(n);
             return u;
         }).ToArray();
+        Resources.Add("Samurai_Flag", Asset<Sprite>("Samurai_Flag"));
         MakePrefabs();
         Engine.AddScene(Menu, BuildMenu);
         Engine.AddScene(Arena, BuildArena);
@@ -225,6 +226,7 @@ public static class Scenes
         var body = Collider<CapsuleCollider>(go);
         body.radius = 1;
         body.height = 3;
+        body.center = new Vector3(0, 0.5f, 0);
         var laser = Make("LaserCollider", Vector3.zero, go.transform, null, typeof(LaserCollision));
         var b = go.AddComponent<LaserEyes>();
         b.laserCollider = Collider<CapsuleCollider>(laser, true);
@@ -388,6 +390,7 @@ public static class Scenes
         radial.sliderImage = Ui("MultiplierFill", multiplier.transform, null, typeof(Image)).GetComponent<Image>();
         var waveText = Label("WaveText", play);
         var bossBar = Ui("BossHealthBar", ui, null, typeof(Slider));
+        bossBar.SetActive(false);
 
         foreach (var panel in new[] { "MoveToGoal", "Dash", "HealthPickUp", "GoodJob", "MultiplierTutorialOne", "MultiplierTutorialTwo",
                      "MultiplierTutorialThree", "MultiplierTutorialFour", "MultiplierTutorialFive" })
@@ -517,15 +520,17 @@ public static class Scenes
         wc.bossHealthBar = bossBar;
         wc.spawnPoints = spawnPoints;
         wc.timeBetweenWaves = 3;
-        var counts = new[] { (2, 0), (2, 1), (3, 1), (3, 2), (4, 2), (4, 2), (5, 2), (5, 3), (6, 3), (0, 0) };
+        // Four stages of five waves, no larger than the pools; waves 10 and 20 are the boss.
+        var counts = new[] { (2, 0), (2, 1), (3, 1), (3, 2), (4, 2), (4, 2), (5, 2), (5, 3), (6, 3), (0, 0),
+            (6, 3), (6, 4), (7, 3), (7, 4), (8, 3), (8, 4), (8, 4), (8, 4), (8, 4), (0, 0) };
         wc.waves = counts.Select((c, i) => new WaveController.Wave
         {
             name = "Wave " + (i + 1),
             numberOfFootman = c.Item1,
             numberOfSpinurai = c.Item2,
             rate = 1,
-            hasBossfight = i == counts.Length - 1,
-            bossPrefab = i == counts.Length - 1 ? boss : null
+            hasBossfight = i % 10 == 9,
+            bossPrefab = i % 10 == 9 ? boss : null
         }).ToArray();
 
         var pickups = new[] { healthPickup, invincibilityPickup, timeFreezePickup, shurikenPickup };

@@ -136,9 +136,14 @@ namespace UnityEngine.UI
 
             public void AddListener(Action call) => listeners.Add(call);
 
+            /// <summary>A listener's exception is reported like a script's, and the others still run.</summary>
             public void Invoke()
             {
-                foreach (var listener in listeners.ToArray()) listener();
+                foreach (var listener in listeners.ToArray())
+                {
+                    try { listener(); }
+                    catch (Exception e) { Engine.Report("Button.onClick", e); }
+                }
             }
         }
     }

@@ -62,7 +62,7 @@ public class CombatTests : GameTest
     [Fact]
     public void AfterTheLastWaveTheCountWrapsWithoutANotice()
     {
-        Waves.nextWave = 9;
+        Waves.nextWave = 19;
         Waves.StopAllCoroutines();
         ClearEnemies();
         var notices = SoundController.instance.newWave.played.Count;

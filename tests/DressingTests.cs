@@ -18,7 +18,7 @@ public class DressingTests : GameTest
         host.Wait(10 / 60f);
         Assert.Equal(Color.white, title.color);
         host.Wait(0.5f);
-        Assert.Equal(75, sword.eulerAngles.y, 0);
+        Assert.Equal(76.5, sword.eulerAngles.y, 1);
         Assert.InRange(sword.position.y - 1, -0.25f, 0.25f);
         Assert.NotEqual(1, sword.position.y);
         Assert.Equal(new Vector3(-0.1f, -0.6f, -0.1f), Physics.gravity);
