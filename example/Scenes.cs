@@ -506,9 +506,10 @@ public static class Scenes
         var wc = Make("WaveController", Vector3.zero, null, null, typeof(WaveController)).GetComponent<WaveController>();
         wc.pooledAmountFootman = 8;
         wc.pooledAmountSpinurai = 4;
-        wc.pooledAmountSlicedFootman = 8;
-        wc.pooledAmountSlicedSpinurai = 4;
-        wc.pooledAmountDamageText = 10;
+        // Sliced bodies and damage texts stay a while, so those pools hold two waves' worth.
+        wc.pooledAmountSlicedFootman = 16;
+        wc.pooledAmountSlicedSpinurai = 8;
+        wc.pooledAmountDamageText = 24;
         wc.pooledAmountTutorialEnemies = 3;
         wc.enemySliceDestroyTime = 3;
         wc.footmanPrefab = footman;

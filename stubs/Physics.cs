@@ -191,14 +191,16 @@ namespace UnityEngine
                 }
             }
             var now = new HashSet<(Collider, Collider)>();
+            var boxes = all.Select(c => c.bounds).ToArray();
+            var owners = all.Select(c => c.attachedRigidbody).ToArray();
             for (int i = 0; i < all.Count; i++)
             {
                 for (int j = i + 1; j < all.Count; j++)
                 {
                     Collider a = all[i], b = all[j];
-                    if (a.attachedRigidbody == null && b.attachedRigidbody == null) continue;
-                    if (a.attachedRigidbody != null && a.attachedRigidbody == b.attachedRigidbody) continue;
-                    if (!Live(a) || !Live(b) || ignored.Contains((a, b)) || !a.bounds.Intersects(b.bounds)) continue;
+                    if (owners[i] == null && owners[j] == null) continue;
+                    if (owners[i] != null && owners[i] == owners[j]) continue;
+                    if (!boxes[i].Intersects(boxes[j]) || !Live(a) || !Live(b) || ignored.Contains((a, b))) continue;
                     now.Add((a, b));
                     if (touching.Contains((a, b))) continue;
                     bool trigger = a.isTrigger || b.isTrigger;

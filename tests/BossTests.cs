@@ -65,6 +65,17 @@ public class BossTests : GameTest
     }
 
     [Fact]
+    public void ShurikensPassTheBossAndDoItNoHarm()
+    {
+        Until(() => boss.bossState == State.PreparingLasers, 2);
+        Player.transform.position = boss.transform.position - new Vector3(2.5f, 0, 0);
+        Object.Instantiate(Object.FindObjectOfType<PickupController>().pickups[3], Player.transform.position, Quaternion.identity);
+        host.Wait(0.3f);
+        Assert.Equal(4, boss.bossHealth);
+        Assert.Equal(17, Object.FindObjectsOfType<Shuriken>().Length);
+    }
+
+    [Fact]
     public void TouchingTheShieldedBossCostsTenLife()
     {
         Until(() => boss.bossState == State.PreparingLasers, 2);

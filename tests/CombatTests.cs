@@ -60,6 +60,26 @@ public class CombatTests : GameTest
     }
 
     [Fact]
+    public void ARunOfTwentyWavesShowsEachStageScoreAndEndsWithTheSecondBoss()
+    {
+        var titles = new List<string>();
+        for (int i = 0; i < 1000 && titles.Count < 4; i++)
+        {
+            Game.PlayerLife = 100;
+            ClearEnemies();
+            var boss = Object.FindObjectOfType<LaserEyes>();
+            if (boss) boss.BossDeath();
+            host.Wait(0.5f);
+            if (!Shown("ScoreScreen")) continue;
+            titles.Add(TextOf("StageTitle"));
+            host.Run("click ScoreContinue");
+            host.Run("click Upgrade1");
+        }
+        Assert.Equal(new[] { "Results Stage 1", "Results Stage 2", "Results Stage 3", "Results Stage 4" }, titles);
+        Assert.Equal(2000, Game.PlayerScore);
+    }
+
+    [Fact]
     public void AfterTheLastWaveTheCountWrapsWithoutANotice()
     {
         Waves.nextWave = 19;
@@ -135,6 +155,8 @@ public class CombatTests : GameTest
         Assert.Equal(10, Game.scoreVars.killsScore);
         var body = GameObject.Find("FootmanSliced(Clone)");
         Assert.True(body);
+        host.Run("show Footman(Clone)");
+        Assert.Contains("Footman(Clone) active True", output.ToString());
         Assert.Contains(Object.FindObjectsOfType<UnityEngine.UI.Text>(), t => t.name == "DamageText(Clone)" && t.text == "x1");
         Assert.True(GameObject.Find("Explosion(Clone)"));
         host.Wait(3);

@@ -19,6 +19,8 @@ public class DressingTests : GameTest
         Assert.Equal(Color.white, title.color);
         host.Wait(0.5f);
         Assert.Equal(76.5, sword.eulerAngles.y, 1);
+        host.Run("show Sword");
+        Assert.Contains("rotation (0.00, 76.50, 0.00)", output.ToString());
         Assert.InRange(sword.position.y - 1, -0.25f, 0.25f);
         Assert.NotEqual(1, sword.position.y);
         Assert.Equal(new Vector3(-0.1f, -0.6f, -0.1f), Physics.gravity);

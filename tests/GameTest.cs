@@ -6,16 +6,22 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Each test gets a fresh world in the menu of the example host.</summary>
-public abstract class GameTest
+/// <summary>Each test gets a fresh world in the menu of the example host; what the host prints and
+/// the scripts' errors are kept, and a test ends with no script error.</summary>
+public abstract class GameTest : System.IDisposable
 {
-    protected readonly Host host = new Host(TextWriter.Null);
+    protected readonly StringWriter output = new StringWriter(), errors = new StringWriter();
+    protected readonly Host host;
 
     protected GameTest()
     {
+        System.Console.SetError(errors);
         PlayerPrefs.DeleteAll();
+        host = new Host(output);
         host.Start();
     }
+
+    public void Dispose() => Assert.DoesNotContain("error:", errors.ToString());
 
     protected static GameController Game => GameController.instance;
     protected static WaveController Waves => WaveController.instance;

@@ -58,6 +58,15 @@ public class PickupTests : GameTest
     }
 
     [Fact]
+    public void PickupsStillComeAfterARestart()
+    {
+        host.Run("key P");
+        host.Run("click Restart");
+        host.Wait(12.5f);
+        Assert.Equal("HealthPickUp(Clone)", GameObject.Find("PickupPoint1").transform.GetChild(0).name);
+    }
+
+    [Fact]
     public void NoPickupsComeInBossWavesOrTheTutorial()
     {
         Waves.nextWave = 9;
@@ -78,6 +87,26 @@ public class PickupTests : GameTest
         Game.PlayerLife = 90;
         WalkInto(Drop(0, new Vector3(-3, 1, 0)));
         Assert.Equal(100, Game.PlayerLife);
+    }
+
+    [Fact]
+    public void AHealthUpgradeRaisesTheCapOfPickupsAndTheLifeBar()
+    {
+        host.Run("key Y");
+        while (TextOf("UpgradeTitle1") != "Health")
+        {
+            host.Run("key Y");
+            host.Run("key Y");
+        }
+        host.Run("click Upgrade1");
+        int max = Scenes.playerStats.maxHealth;
+        Assert.InRange(max, 105, 119);
+        Game.PlayerLife = max - 5;
+        WalkInto(Drop(0, new Vector3(3, 1, 0)));
+        Assert.Equal(max, Game.PlayerLife);
+        Game.PlayerLife = max / 2;
+        host.Frame();
+        Assert.Equal(1 - (float)(max / 2) / max, Game.fill.color.r, 3);
     }
 
     [Fact]
@@ -133,5 +162,17 @@ public class PickupTests : GameTest
         Assert.False(enemy.activeSelf);
         host.Wait(2);
         Assert.Empty(Object.FindObjectsOfType<Shuriken>());
+    }
+
+    [Fact]
+    public void ARingReleasedBesideOneFootmanKillsItOnce()
+    {
+        FootmanAt(Player.transform.position + new Vector3(1.2f, 0, 0));
+        Drop(3, Player.transform.position);
+        host.Wait(0.3f);
+        Assert.Empty(Enemies);
+        Assert.Equal(10, Game.PlayerScore);
+        Assert.Equal(1, Game.ScoreMultiplier);
+        Assert.Equal(10, Game.scoreVars.killsScore);
     }
 }

@@ -59,6 +59,14 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
+    public void WalkingTowardAPointBeyondAWallStopsAtTheWall()
+    {
+        host.Run("point -25 0");
+        host.Run("hold 4");
+        Assert.InRange(Player.transform.position.x, -19.6f, -19.4f);
+    }
+
+    [Fact]
     public void TheCameraTrailsThePlayerAndStopsAtTheBounds()
     {
         var camera = Camera.main.transform;

@@ -16,11 +16,20 @@ public class RunTests : GameTest
     }
 
     [Fact]
+    public void AClickThatLoadsTheArenaReturnsOnceItsScriptsHaveStarted()
+    {
+        host.Run("click Play");
+        Assert.Equal(100, Game.PlayerLife);
+        Assert.False(Shown("GameOverScreen") || Shown("PauseScreen"));
+    }
+
+    [Fact]
     public void TutorialButtonSetsTheFlagAndLoadsTheArena()
     {
         StartRun("Tutorial");
         Assert.True(GameObject.Find("TutorialActive").GetComponent<TutorialActive>().playTutorial);
         Assert.True(TutorialController.Instance.tutorialActive);
+        Assert.False(Shown("BossHealthBar"));
         Assert.False(Game.tutorialFinished);
     }
 
@@ -29,6 +38,8 @@ public class RunTests : GameTest
     {
         PlayerPrefs.SetInt("toggle", 1);
         Scenes.playerStats.walkingSpeed = 99;
+        // As on the game's first start, before any WaveController has woken.
+        WaveController.instance = null;
         StartRun();
         Assert.Equal(0, Game.PlayerScore);
         Assert.Equal(100, Game.PlayerLife);

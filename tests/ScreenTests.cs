@@ -125,13 +125,16 @@ public class ScreenTests : GameTest
     [Fact]
     public void UOpensTheOlderPickerWhichFillsBothSlots()
     {
+        var picker = Find<UpgradeSelection>("UpgradeScreen");
+        picker.choices.Add(1);
         host.Run("key U");
         Assert.True(Shown("UpgradeScreen"));
-        var picker = Find<UpgradeSelection>("UpgradeScreen");
         for (int i = 0; i < 6000 && picker.upgradeScreen; i++) host.Frame();
         var texts = new[] { picker.upgradeText1, picker.upgradeText2, picker.upgradeText3, picker.upgradeText4, picker.upgradeText5, picker.upgradeText6 };
         Assert.Equal("old", TextOf("upgrade_1_text"));
         Assert.Equal(texts[picker.choice - 1], TextOf("upgrade_2_text"));
+        Assert.Equal("Samurai_Flag", Find<UnityEngine.UI.Image>("upgrade_1").sprite.name);
+        Assert.Null(Find<UnityEngine.UI.Image>("upgrade_2").sprite);
         Assert.Empty(picker.choices);
         host.Run("key U");
         Assert.False(Shown("UpgradeScreen"));
@@ -172,7 +175,7 @@ public class ScreenTests : GameTest
         host.Run("key P");
         host.Run("click Sound");
         Assert.Equal(1, PlayerPrefs.GetInt("toggle"));
-        Assert.Equal(1, AudioListener.volume);
+        Assert.EndsWith("volume 1 | showing PauseScreen", output.ToString().TrimEnd());
         host.Run("click Restart");
         host.Wait(0.1f);
         Assert.Equal(1, AudioListener.volume);

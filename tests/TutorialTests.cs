@@ -15,6 +15,23 @@ public class TutorialTests : GameTest
         Assert.False(Shown(panel));
     }
 
+    [Theory]
+    [InlineData("Restart")]
+    [InlineData("Retry")]
+    public void RestartingATutorialRunStartsTheWavesWithoutIt(string button)
+    {
+        StartRun("Tutorial");
+        if (button == "Restart") host.Run("key P");
+        else Game.PlayerLife = 0;
+        host.Wait(0.1f);
+        host.Run("click " + button);
+        host.Run("tap");
+        host.Wait(3);
+        Assert.False(Tutorial.tutorialActive);
+        Assert.False(Shown("MoveToGoal") || Shown("Goal"));
+        Assert.NotEmpty(Enemies);
+    }
+
     [Fact]
     public void TheTutorialRunsThroughEveryStepAndThenTheWavesStart()
     {
