@@ -142,6 +142,7 @@ public class GameStateController : MonoBehaviour
     {
         // No tutorial on restart, as in Restart.SceneLoad; the kept controller's steps end here.
         TutorialController.Instance.tutorialActive = false;
+        TutorialController.Instance.spawnFinalEnemy = false;
         TutorialController.Instance.StopAllCoroutines();
         SceneManager.LoadScene("Scn_Arena+Pause");
     }

@@ -19,6 +19,7 @@ public class Restart : MonoBehaviour
     public void SceneLoad()
     {
         tutorialController.GetComponent<TutorialController>().tutorialActive = false;
+        tutorialController.GetComponent<TutorialController>().spawnFinalEnemy = false;
         tutorialController.GetComponent<TutorialController>().StopAllCoroutines();
         dontDoTutrialOnRestart = true;
         SceneManager.LoadScene("Scn_Arena+Pause");
