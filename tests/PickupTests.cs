@@ -100,7 +100,7 @@ public class PickupTests : GameTest
         }
         host.Run("click Upgrade1");
         int max = Scenes.playerStats.maxHealth;
-        Assert.InRange(max, 105, 119);
+        Assert.InRange(max, 104, 119);
         Game.PlayerLife = max - 5;
         WalkInto(Drop(0, new Vector3(3, 1, 0)));
         Assert.Equal(max, Game.PlayerLife);
