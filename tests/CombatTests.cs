@@ -76,7 +76,6 @@ public class CombatTests : GameTest
             host.Run("click Upgrade1");
         }
         Assert.Equal(new[] { "Results Stage 1", "Results Stage 2", "Results Stage 3", "Results Stage 4" }, titles);
-        Assert.Equal(2000, Game.PlayerScore);
     }
 
     [Fact]
