@@ -62,9 +62,17 @@ public class EnemyBehaviourScript : MonoBehaviour
 
     public EnemyState currentState;
 
-    protected virtual void Start()
+    /// <summary>
+    /// player is found in Awake, which runs even while the behaviour is disabled: an enemy frozen
+    /// as it leaves its pool can be killed before its Start has run.
+    /// </summary>
+    void Awake()
     {
         player = GameObject.Find("Player");
+    }
+
+    protected virtual void Start()
+    {
         rb = gameObject.GetComponent<Rigidbody>();
         animator = gameObject.GetComponent<Animator>();
 

@@ -217,6 +217,7 @@ public class LaserEyes : MonoBehaviour
             {
                 // After the stun runs out the boss does not chase; it starts another laser cycle.
                 // Only a dash hit, through Recovering, sends it back to Chasing.
+                stunnedIcon.SetActive(false);
                 ChangeState(States.PreparingLasers);
             }
         }

@@ -49,6 +49,16 @@ public class BossTests : GameTest
     }
 
     [Fact]
+    public void TheStunIconGoesOffWhenTheStunRunsOutAndIsOnForTheNextStun()
+    {
+        Until(() => boss.bossState == State.Vulnerable, 10);
+        Until(() => boss.bossState == State.PreparingLasers, 6);
+        Assert.False(boss.stunnedIcon.activeSelf);
+        Until(() => boss.bossState == State.Vulnerable, 7);
+        Assert.True(boss.stunnedIcon.activeSelf);
+    }
+
+    [Fact]
     public void ADashHitCostsOneHealthThenTheBossRecoversChasesAndMultiDashes()
     {
         DashIntoTheBoss();
@@ -57,6 +67,7 @@ public class BossTests : GameTest
         Assert.Equal(PlayerBase.PlayerState.KnockedBack, Hero.currentState);
         Assert.Equal(3, boss.bossHealthBar.GetComponent<UnityEngine.UI.Slider>().value);
         Until(() => boss.bossState == State.Chasing, 3);
+        Assert.False(boss.stunnedIcon.activeSelf);
         Player.transform.position = boss.transform.position + new Vector3(-10, 0, 0);
         var before = Vector3.Distance(boss.transform.position, Player.transform.position);
         host.Wait(0.5f);

@@ -148,6 +148,25 @@ public class PickupTests : GameTest
         Assert.False(grayscale.GetComponent<MeshRenderer>().enabled);
     }
 
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void AFootmanFirstOutOfItsPoolDuringAFreezeDiesLikeAnyOther(bool byShuriken)
+    {
+        WalkInto(Drop(2, new Vector3(-3, 1, 0)));
+        var enemy = FootmanAt(Player.transform.position + new Vector3(3, 0, 0));
+        if (byShuriken) Drop(3, Player.transform.position);
+        else
+        {
+            host.Run($"point {enemy.transform.position.x + 3} 0");
+            HoldUntil(() => enemy.GetComponent<FreezeEnemy>().slashSprite.activeSelf, 3);
+        }
+        Until(() => !enemy.activeSelf, 4);
+        Assert.Equal(10, Game.PlayerScore);
+        Assert.True(GameObject.Find("FootmanSliced(Clone)"));
+        Assert.True(GameObject.Find("DamageText(Clone)"));
+    }
+
     [Fact]
     public void ShurikensFlyOutInARingKillEnemiesAndEndAtWalls()
     {

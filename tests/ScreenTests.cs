@@ -85,7 +85,8 @@ public class ScreenTests : GameTest
         var title = TextOf("UpgradeTitle1");
         Assert.NotEqual(title, TextOf("UpgradeTitle2"));
         Assert.Equal("100%", TextOf("OldText1"));
-        float modifier = float.Parse(TextOf("NewText1").TrimEnd('%')) / 100;
+        // Made as chosenUpgrade makes it, 1 plus the roll over 100, not the shown percentage over 100.
+        float modifier = 1f + (float)(int.Parse(TextOf("NewText1").TrimEnd('%')) - 100) / 100f;
         Assert.InRange(System.Math.Abs(modifier - 1), 0.049f, 0.191f);
         Assert.Equal(title == "Dash Cooldown", modifier < 1);
         host.Run("click Upgrade1");
