@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 public class FadeOut : MonoBehaviour
@@ -10,11 +11,11 @@ public class FadeOut : MonoBehaviour
     {
         colorStart = gameObject.GetComponent<MeshRenderer>().material.color;
         colorEnd = new Color(colorStart.r, colorStart.g, colorStart.b, 0);
-        FadingOut();
+        StartCoroutine(FadingOut());
 
     }
 
-    private void FadingOut()
+    private IEnumerator FadingOut()
     {
         for (float time = 0; time < duration; time += Time.deltaTime)
         {
@@ -26,6 +27,8 @@ public class FadeOut : MonoBehaviour
             // Writes to the "fading" shader property, not the main colour, so the material's
             // shader must expose that name.
             gameObject.GetComponent<MeshRenderer>().material.SetColor("fading", currentColor);
+            // One step a frame, so the fade takes duration seconds.
+            yield return null;
         }
     }
 }

@@ -112,6 +112,9 @@ public class GameController : MonoBehaviour
         tutorialFinished = _tutorialObject.GetComponent<TutorialActive>().playTutorial ? false : true;
         // The saved score is cleared at scene load; it is written again on pause and on death.
         PlayerPrefs.SetInt("Score", 0);
+        // A freeze of the last scene does not carry over, or the pools made at Start would be
+        // frozen for good.
+        frozen = false;
     }
 
     private void Start()

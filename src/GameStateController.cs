@@ -27,12 +27,13 @@ public class GameStateController : MonoBehaviour
     {
         if (Input.GetKeyDown(KeyCode.P))
         {
-            // Pause toggles only at exactly 1 or 0; any other time scale ignores the key.
+            // Pause toggles only at exactly 1 or 0; any other time scale ignores the key. At 0 it
+            // closes only the pause screen, not game over, the stage score or an upgrade screen.
             if (Time.timeScale == 1)
             {
                 showPaused();
             }
-            else if (Time.timeScale == 0)
+            else if (Time.timeScale == 0 && System.Array.Exists(pauseObjects, g => g.activeSelf))
             {
                 hidePaused();
             }
@@ -46,10 +47,10 @@ public class GameStateController : MonoBehaviour
                 Time.timeScale = 0;
                 showUpgrade();
             }
-            else if (Time.timeScale == 0)
+            else if (Time.timeScale == 0 && System.Array.Exists(upgradeObjects, g => g.activeSelf))
             {
                 // Closing the upgrade screen restores time here, since hideUpgrade does not touch
-                // the time scale.
+                // the time scale. Like P, the key closes only its own screen.
                 Time.timeScale = 1;
                 hideUpgrade();
             }
@@ -63,7 +64,7 @@ public class GameStateController : MonoBehaviour
                 Time.timeScale = 0;
                 showUpgrade2();
             }
-            else if (Time.timeScale == 0)
+            else if (Time.timeScale == 0 && System.Array.Exists(upgradeObjects2, g => g.activeSelf))
             {
                 Time.timeScale = 1;
                 hideUpgrade2();

@@ -144,10 +144,10 @@ public class LaserEyes : MonoBehaviour
             transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(direction, new Vector3(0, 1f, 0)), Time.time);
             direction = (player.transform.position - transform.position).normalized;
             rb.velocity = direction * bossSpeed;
-            if (laserReady)
+            if (laserReady && !multidashReady)
             {
-                // The laser is checked before the multidash; if both are ready in one frame, the
-                // second ChangeState replaces the first.
+                // If both are ready in one frame the multidash goes first, and the laser follows
+                // once the boss chases again.
                 ChangeState(States.Teleporting);
             }
             if (multidashReady)
@@ -164,7 +164,7 @@ public class LaserEyes : MonoBehaviour
             if (prepareTimer > laserReactionTime)
             {
                 Vector3 relativePos = player.transform.position - transform.position;
-                relativePos.y = transform.position.y;
+                relativePos.y = 0;
                 Quaternion toRotation = Quaternion.LookRotation(relativePos);
                 transform.rotation = Quaternion.Slerp(transform.rotation, toRotation, 1);
             }
@@ -185,9 +185,8 @@ public class LaserEyes : MonoBehaviour
 
             leftStartPos = leftEye.transform.position;
             rightStartPos = rightEye.transform.position;
-            // This is a direction scaled to length 30, not a point in front of the boss, and both
-            // beams end there.
-            laserTargetPos = transform.TransformDirection(Vector3.forward) * 30.0f;
+            // The point 30 units in front of the boss, where both beams end.
+            laserTargetPos = transform.position + transform.TransformDirection(Vector3.forward) * 30.0f;
             leftEyeBeam.SetPosition(0, leftStartPos);
             leftEyeBeam.SetPosition(1, laserTargetPos);
             rightEyeBeam.SetPosition(0, rightStartPos);

@@ -16,10 +16,10 @@ public class MultiplierEnemy : MonoBehaviour
     }
     /// <summary>
     /// Destroying this enemy tells the tutorial to spawn its last enemy. This also runs when the
-    /// scene unloads.
+    /// scene unloads, where the tutorial controller may already be gone.
     /// </summary>
     private void OnDestroy()
     {
-        tutorialController.GetComponent<TutorialController>().spawnFinalEnemy = true;
+        if (tutorialController) tutorialController.GetComponent<TutorialController>().spawnFinalEnemy = true;
     }
 }

@@ -89,8 +89,8 @@ public class NewPickupController : MonoBehaviour
     {
         if (!tutorialController.GetComponent<TutorialController>().tutorialActive)
         {
-            // rangeSqr, a squared distance, is used here as the scatter radius.
-            Vector3 pos = RandomCircle(position, rangeSqr);
+            // rangeSqr is a squared distance; its root is the scatter radius.
+            Vector3 pos = RandomCircle(position, Mathf.Sqrt(rangeSqr));
             // Picks from the point's own pickups, which Start fills from the shared list when empty.
             GameObject pick = p.pickups[Random.Range(0, p.pickups.Length)];
             Quaternion fix = new Quaternion();

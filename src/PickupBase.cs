@@ -84,7 +84,8 @@ public class PickupBase : MonoBehaviour{
     }
 
     /// <summary>
-    /// Divides by the largest positive component. With no positive component it divides by zero.
+    /// Divides by the largest positive component. With no positive component the vector stays as
+    /// it is.
     /// </summary>
     public Vector3 Vector3Maximize(Vector3 vector) {
         Vector3 vector2 = vector;
@@ -92,7 +93,7 @@ public class PickupBase : MonoBehaviour{
         maxNumber = (vector.x > maxNumber) ? vector.x : maxNumber;
         maxNumber = (vector.y > maxNumber) ? vector.y : maxNumber;
         maxNumber = (vector.z > maxNumber) ? vector.z : maxNumber;
-        vector2 /= maxNumber;
+        if (maxNumber > 0.0f) vector2 /= maxNumber;
         return vector2;
     }
 }

@@ -110,6 +110,11 @@ public class PlayerBase : MonoBehaviour
                 {
                     EnterState(PlayerState.Dashing);
                 }
+                else if (currentState == PlayerState.Dashing)
+                {
+                    // A release during a dash ends it as a wall would, cooldown and all.
+                    EndDash();
+                }
                 else
                 {
                     // Held longer than tapThreshold (0.2 s by default), or still on cooldown, the
@@ -260,8 +265,8 @@ public class PlayerBase : MonoBehaviour
             audioSource.PlayOneShot(dash1);
 
             // With dashDistance 6 and minDashLength 2, a tap 10 units away dashes 6, one 1 unit
-            // away dashes 2, and one 4 away dashes 4. With variableDash off, dashLength keeps its
-            // last value, which is 0 before any variable dash.
+            // away dashes 2, and one 4 away dashes 4. With variableDash off, every dash is
+            // dashDistance long.
             if (variableDash == true)
             {
                 if (distanceToClick > playerStats.dashDistance)
@@ -276,6 +281,10 @@ public class PlayerBase : MonoBehaviour
                 {
                     dashLength = distanceToClick;
                 }
+            }
+            else
+            {
+                dashLength = playerStats.dashDistance;
             }
 
 

@@ -48,14 +48,14 @@ public class UnityRerollAdsButton : MonoBehaviour
     {
         if (result == ShowResult.Finished)
         {
-            // With maxReroll 2, the first two finished ads reroll. The third grants nothing, hides
-            // the button and resets the count.
+            // With maxReroll 2, the first two finished ads reroll, and the second also hides the
+            // button and resets the count.
             if (rerollCount < maxReroll)
             {
                 UpgradeSystem.instance.rollRandomStats();
                 rerollCount += 1;
             }
-            else
+            if (rerollCount >= maxReroll)
             {
                 gameObject.SetActive(false);
                 rerollCount = 0;

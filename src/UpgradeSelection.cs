@@ -99,11 +99,13 @@ public class UpgradeSelection : MonoBehaviour
             }
         }
 
-        // After both picks, picks equals Count (2), and the list is emptied for the next screen.
+        // After both picks, picks equals Count (2), and the list is emptied and the slots start
+        // again at 1 for the next screen.
         if (picks == choices.Count)
         {
             choices.Clear();
             picks = 0;
+            upGradeImageChoice = 1;
         }
 
         // Runs after the Count check, so a second number added here is applied on the following

@@ -312,7 +312,7 @@ public class WaveController : MonoBehaviour
                 }
             }
 
-            if (waveCountdown <= 0f || EnemyIsAlive())
+            if (waveCountdown <= 0f)
             {
                 // The state check keeps a second SpawnWave coroutine from starting while one is
                 // running.
@@ -477,7 +477,7 @@ public class WaveController : MonoBehaviour
     /// <summary>
     /// The enemy type is known by which pool holds the object, and an object from no pool is left
     /// untouched. Tutorial enemies leave a footman body. The body starts where the enemy died and
-    /// takes on the player's velocity.
+    /// takes on the player's velocity; with every body of its pool in use, the enemy leaves none.
     /// </summary>
     public void RemoveEnemy(GameObject _enemy, float rotation)
     {
@@ -493,6 +493,8 @@ public class WaveController : MonoBehaviour
 
             //Get sliced footman Object
             GameObject slicedFootmanObject = GetPooledObject("slicedfootman");
+            if (slicedFootmanObject == null)
+                return;
 
             //Reset sliced footman to death location
             slicedFootmanObject.transform.position = _enemy.transform.position;
@@ -509,6 +511,8 @@ public class WaveController : MonoBehaviour
             flockingEnemies.Remove(_enemy);
 
             GameObject slicedSpinuraiObject = GetPooledObject("slicedspinurai");
+            if (slicedSpinuraiObject == null)
+                return;
 
             slicedSpinuraiObject.transform.position = _enemy.transform.position;
             slicedSpinuraiObject.transform.rotation = _enemy.transform.rotation;
@@ -523,6 +527,8 @@ public class WaveController : MonoBehaviour
             flockingEnemies.Remove(_enemy);
 
             GameObject slicedFootmanObject = GetPooledObject("slicedfootman");
+            if (slicedFootmanObject == null)
+                return;
 
             slicedFootmanObject.transform.position = _enemy.transform.position;
             slicedFootmanObject.transform.rotation = _enemy.transform.rotation;
@@ -544,8 +550,8 @@ public class WaveController : MonoBehaviour
 
     /// <summary>
     /// For enemies closing in or spin attacking, this adds a push away from each neighbour within
-    /// separationDistance and a pull toward the player. The push grows with distance: at 2.5 of 5
-    /// it is 0.5 × 0.75 = 0.375.
+    /// separationDistance and a pull toward the player. The push grows as the neighbour comes
+    /// closer: at 2.5 of 5 it is 0.5 × 0.75 = 0.375, at 1 of 5 it is 0.8 × 0.75 = 0.6.
     /// </summary>
     void SetDesiredPosition()
     {
@@ -566,7 +572,7 @@ public class WaveController : MonoBehaviour
                         if (distance < separationDistance)
                         {
                             directionVector += ((flockingEnemies[i].transform.position - flockingEnemies[j].transform.position).normalized)
-                                * ((distance / separationDistance) * separationWeight);
+                                * ((1 - distance / separationDistance) * separationWeight);
                         }
                     }
                 }

@@ -13,8 +13,8 @@ public class Restart : MonoBehaviour
     }
 
     /// <summary>
-    /// LoadScene completes later, so DeleteAll runs first and also wipes HighScore, Score and the
-    /// sound toggle.
+    /// LoadScene completes later, so the saved Score is cleared first; HighScore and the sound
+    /// toggle are kept.
     /// </summary>
     public void SceneLoad()
     {
@@ -23,7 +23,7 @@ public class Restart : MonoBehaviour
         tutorialController.GetComponent<TutorialController>().StopAllCoroutines();
         dontDoTutrialOnRestart = true;
         SceneManager.LoadScene("Scn_Arena+Pause");
-        PlayerPrefs.DeleteAll();
+        PlayerPrefs.SetInt("Score", 0);
     }
     public void SoundOnOff()
     {

@@ -10,7 +10,7 @@ public class BossTests : GameTest
     {
         StartRun();
         Waves.nextWave = 8;
-        for (int i = 0; i < 20 && !Object.FindObjectOfType<LaserEyes>(); i++)
+        for (int i = 0; i < 80 && !Object.FindObjectOfType<LaserEyes>(); i++)
         {
             ClearEnemies();
             host.Wait(0.2f);
@@ -39,6 +39,9 @@ public class BossTests : GameTest
         Until(() => boss.bossState == State.ShootingLasers, 3);
         Assert.True(boss.leftEyeBeam.enabled && boss.rightEyeBeam.enabled && boss.laserCollider.enabled);
         host.Frame();
+        var end = boss.transform.position + boss.transform.forward * 30;
+        Assert.True(Vector3.Distance(end, boss.leftEyeBeam.positions[1]) < 0.01f);
+        Assert.True(Vector3.Distance(end, boss.rightEyeBeam.positions[1]) < 0.01f);
         Player.transform.position = boss.laserCollider.transform.position;
         host.Wait(0.1f);
         Assert.Equal(70, Game.PlayerLife);

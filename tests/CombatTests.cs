@@ -8,7 +8,7 @@ public class CombatTests : GameTest
     public CombatTests()
     {
         StartRun();
-        host.Wait(1.5f);
+        host.Wait(4.5f);
     }
 
     GameObject EnemyAt(Vector3 position)
@@ -34,19 +34,23 @@ public class CombatTests : GameTest
         Assert.Equal(2, Waves.NextWave);
         Assert.Equal(2, Game.scoreVars.currentWave);
         host.Wait(1.5f);
-        Assert.Equal(3, Enemies.Length);
+        Assert.Empty(Enemies);
+        Until(() => Enemies.Length == 3, 4);
         Assert.Single(Enemies, e => e.name == "Spinurai(Clone)");
     }
 
     [Fact]
     public void TheFifthWaveClearedPaysTheMultiplierAndOpensTheStageScore()
     {
+        // No pickup lands on the player and scores on its own.
+        Object.FindObjectOfType<PickupController>().enabled = false;
+        Object.FindObjectOfType<NewPickupController>().enabled = false;
         for (int i = 0; i < 600 && Waves.nextWave < 4; i++)
         {
             ClearEnemies();
             host.Wait(0.5f);
         }
-        host.Wait(3);
+        host.Wait(6.5f);
         Game.ScoreMultiplier = 4;
         Game.ResetMultiplierTimer();
         ClearEnemies();
@@ -68,7 +72,7 @@ public class CombatTests : GameTest
             Game.PlayerLife = 100;
             ClearEnemies();
             var boss = Object.FindObjectOfType<LaserEyes>();
-            if (boss) boss.BossDeath();
+            if (boss && boss.player) boss.BossDeath();
             host.Wait(0.5f);
             if (!Shown("ScoreScreen")) continue;
             titles.Add(TextOf("StageTitle"));
@@ -109,8 +113,7 @@ public class CombatTests : GameTest
         Waves.nextWave = 8;
         ClearEnemies();
         host.Wait(1.2f);
-        ClearEnemies();
-        host.Wait(0.2f);
+        host.Wait(3.2f);
         Assert.True(Shown("BossHealthBar"));
         Assert.True(GameObject.Find("Boss(Clone)"));
     }
@@ -162,6 +165,22 @@ public class CombatTests : GameTest
         Assert.False(body.activeSelf);
         Assert.DoesNotContain(Object.FindObjectsOfType<UnityEngine.UI.Text>(), t => t.name == "DamageText(Clone)");
         Assert.False(GameObject.Find("Explosion(Clone)"));
+    }
+
+    [Theory]
+    [InlineData("footman", "slicedfootman")]
+    [InlineData("spinurai", "slicedspinurai")]
+    [InlineData("tutorialenemy", "slicedfootman")]
+    public void AKillWithEveryBodyOfItsPoolLyingAboutStillScores(string kind, string bodies)
+    {
+        ClearEnemies();
+        Waves.SpawnEnemy(kind);
+        var enemy = Enemies.Single();
+        while (Waves.GetPooledObject(bodies)) { }
+        enemy.GetComponent<EnemyBehaviourScript>().DestroyEnemy(0);
+        host.Frame();
+        Assert.False(enemy.activeSelf);
+        Assert.Equal(10, Game.PlayerScore);
     }
 
     [Fact]

@@ -13,8 +13,10 @@ public class DressingTests : GameTest
         var sword = GameObject.Find("Sword").transform;
         var petal = GameObject.Find("Petal").transform;
         var petalStart = petal.position;
+        var fade = GameObject.Find("Fade").GetComponent<MeshRenderer>().material;
         host.Wait(10 / 60f);
         Assert.Equal(Color.red, title.color);
+        Assert.InRange(fade.colors["fading"].a, 0.75f, 0.9f);
         host.Wait(10 / 60f);
         Assert.Equal(Color.white, title.color);
         host.Wait(0.5f);
@@ -26,7 +28,7 @@ public class DressingTests : GameTest
         Assert.Equal(new Vector3(-0.1f, -0.6f, -0.1f), Physics.gravity);
         Assert.True(petal.position.y < petalStart.y);
         Until(() => petal.position == petalStart, 5);
-        Assert.Equal(0, GameObject.Find("Fade").GetComponent<MeshRenderer>().material.colors["fading"].a, 1);
+        Assert.Equal(0, fade.colors["fading"].a, 1);
     }
 
     [Fact]
@@ -55,7 +57,7 @@ public class DressingTests : GameTest
     public void EditorMarkersDrawNothingAtPlayTime()
     {
         StartRun();
-        host.Wait(1.5f);
+        host.Wait(4.5f);
         var markers = new MonoBehaviour[] { Object.FindObjectOfType<SpawnPoint>(), Enemies[0].GetComponent<EnemySamurai>() };
         foreach (var marker in markers)
         {

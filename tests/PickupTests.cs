@@ -38,12 +38,16 @@ public class PickupTests : GameTest
     {
         var point1 = GameObject.Find("PickupPoint1").transform;
         var point2 = GameObject.Find("PickupPoint2").transform;
+        // A range of 8, so pickups land up to 8 from their point.
+        typeof(NewPickupController).GetField("rangeSqr", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            .SetValue(Object.FindObjectOfType<NewPickupController>(), 64f);
         host.Wait(11.9f);
         Assert.Equal(0, point1.childCount);
         host.Wait(0.3f);
         Assert.Equal("HealthPickUp(Clone)", point1.GetChild(0).name);
         Until(() => point2.childCount == 1, 8.5f);
         var far = point2.GetChild(0).GetComponent<PickupBase>();
+        Assert.All(new[] { point1, point2 }, p => Assert.InRange(Vector3.Distance(p.GetChild(0).position, p.position), 0, 8));
         Assert.Contains(far.name, Prefabs.Select(p => p.name + "(Clone)"));
         Player.transform.position = new Vector3(12, 1, 12);
         host.Wait(0.05f);
@@ -146,6 +150,17 @@ public class PickupTests : GameTest
         Assert.Equal(10, Game.PlayerScore);
         host.Wait(1);
         Assert.False(grayscale.GetComponent<MeshRenderer>().enabled);
+    }
+
+    [Fact]
+    public void ARestartDuringAFreezeStartsARunWhoseEnemiesMove()
+    {
+        WalkInto(Drop(2, new Vector3(-3, 1, 0)));
+        host.Run("key P");
+        host.Run("click Restart");
+        Until(() => Enemies.Length > 0, 5);
+        host.Wait(0.5f);
+        Assert.All(Enemies, e => Assert.True(e.GetComponent<EnemySamurai>().enabled));
     }
 
     [Theory]

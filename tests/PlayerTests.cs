@@ -36,15 +36,24 @@ public class PlayerTests : GameTest
         host.Wait(0.6f);
         host.Run("tap");
         Assert.Equal(PlayerBase.PlayerState.Dashing, Hero.currentState);
+        // A tap during the dash ends it, and the cooldown follows.
+        host.Run("tap");
+        Assert.Equal(PlayerBase.PlayerState.Idle, Hero.currentState);
+        Assert.False(Hero.dashInvulnerable);
+        host.Run("tap");
+        Assert.NotEqual(PlayerBase.PlayerState.Dashing, Hero.currentState);
     }
 
-    [Fact]
-    public void AShortTapStillDashesTheMinimumLength()
+    [Theory]
+    [InlineData(true, 2)]
+    [InlineData(false, 8)]
+    public void AShortTapDashesTheMinimumLengthOrWithoutVariableDashTheFullDistance(bool variableDash, float length)
     {
+        Hero.variableDash = variableDash;
         host.Run("point 0.5 0");
         host.Run("tap");
-        host.Wait(0.3f);
-        Assert.InRange(Travelled, 2, 2.6f);
+        host.Wait(0.4f);
+        Assert.InRange(Travelled, length, length + 0.6f);
     }
 
     [Fact]

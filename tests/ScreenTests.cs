@@ -29,6 +29,12 @@ public class ScreenTests : GameTest
         Assert.True(Shown("GameOverScreen"));
         Assert.False(Shown("PlayView"));
         Assert.Equal(0, Time.timeScale);
+        foreach (var key in new[] { "P", "U", "Y" })
+        {
+            host.Run("key " + key);
+            Assert.True(Shown("GameOverScreen"));
+            Assert.Equal(0, Time.timeScale);
+        }
     }
 
     [Fact]
@@ -112,8 +118,7 @@ public class ScreenTests : GameTest
         host.Run("key Y");
         var reroll = GameObject.Find("Reroll").GetComponent<UnityRerollAdsButton>();
         host.Run("click Reroll");
-        host.Run("click Reroll");
-        Assert.Equal(2, reroll.rerollCount);
+        Assert.Equal(1, reroll.rerollCount);
         Assert.True(Shown("Reroll"));
         host.Run("click Reroll");
         Assert.False(Shown("Reroll"));
@@ -137,6 +142,11 @@ public class ScreenTests : GameTest
         Assert.Equal("Samurai_Flag", Find<UnityEngine.UI.Image>("upgrade_1").sprite.name);
         Assert.Null(Find<UnityEngine.UI.Image>("upgrade_2").sprite);
         Assert.Empty(picker.choices);
+        // A second round puts its first choice in slot 1 again; choice 2's sprite is no resource.
+        picker.choices.Add(2);
+        picker.upgradeScreen = true;
+        for (int i = 0; i < 6000 && picker.upgradeScreen; i++) host.Frame();
+        Assert.Null(Find<UnityEngine.UI.Image>("upgrade_1").sprite);
         host.Run("key U");
         Assert.False(Shown("UpgradeScreen"));
         Assert.Equal(1, Time.timeScale);
@@ -157,6 +167,7 @@ public class ScreenTests : GameTest
     public void RetryReloadsTheArenaWithoutTheTutorial()
     {
         PlayerPrefs.SetInt("HighScore", 5);
+        PlayerPrefs.SetInt("toggle", 1);
         Die();
         var before = Game;
         host.Run("click Retry");
@@ -165,7 +176,8 @@ public class ScreenTests : GameTest
         Assert.NotSame(before, Game);
         Assert.False(TutorialController.Instance.tutorialActive);
         Assert.False(Shown("MoveToGoal"));
-        Assert.Equal(0, PlayerPrefs.GetInt("HighScore"));
+        Assert.Equal(5, PlayerPrefs.GetInt("HighScore"));
+        Assert.Equal(1, AudioListener.volume);
         Assert.Equal(100, Game.PlayerLife);
         Assert.Equal(1, Time.timeScale);
     }

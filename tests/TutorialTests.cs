@@ -26,7 +26,7 @@ public class TutorialTests : GameTest
         host.Wait(0.1f);
         host.Run("click " + button);
         host.Run("tap");
-        host.Wait(3);
+        host.Wait(4.5f);
         Assert.False(Tutorial.tutorialActive);
         Assert.False(Shown("MoveToGoal") || Shown("Goal"));
         Assert.NotEmpty(Enemies);
@@ -79,6 +79,6 @@ public class TutorialTests : GameTest
         Until(() => !Tutorial.tutorialActive, 1);
         Assert.True(Game.tutorialFinished);
         Assert.Equal("Wave 1", TextOf("WaveText"));
-        Until(() => Enemies.Any(e => e.name == "Footman(Clone)"), 3);
+        Until(() => Enemies.Any(e => e.name == "Footman(Clone)"), 4.5f);
     }
 }
