@@ -323,7 +323,7 @@ public class PlayerBase : MonoBehaviour
     }
 
     /// <summary>
-    /// Every end of a dash reports dashMissed, whether it ended by length or by hitting a wall.
+    /// Every end of a dash reports dashMissed, whether it ended by length, a wall or a tap.
     /// </summary>
     protected void EndDash()
     {
