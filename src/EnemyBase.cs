@@ -4,7 +4,7 @@ using UnityEngine;
 /// Asset holding one enemy type's data. Fields are private and serialized, and the properties are
 /// read-only, so runtime code cannot change the shared asset.
 /// </summary>
-[CreateAssetMenuAttribute(order = 1, fileName = "Melee Enemy", menuName = "Enemies/Melee")]
+[CreateAssetMenu(order = 1, fileName = "Melee Enemy", menuName = "Enemies/Melee")]
 public class EnemyBase : ScriptableObject
 {
     [SerializeField, Tooltip("Model of the entity")]
