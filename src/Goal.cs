@@ -18,7 +18,7 @@ public class Goal : MonoBehaviour
     private Vector3 smallBall = new Vector3(2, 2, 2);
     private Vector3 bigBall = new Vector3(3, 3, 3);
 
-    private float duRation = 1f;
+    private float duration = 1f;
     private bool growing = true;
 
 
@@ -74,15 +74,15 @@ public class Goal : MonoBehaviour
 
     private void Grow()
     {
-        // Time since the last turn, divided by duRation. Lerp clamps past 1, so a late frame holds
+        // Time since the last turn, divided by duration. Lerp clamps past 1, so a late frame holds
         // the end scale.
-        float lerpstep = (Time.time - startTime) / duRation;
+        float lerpstep = (Time.time - startTime) / duration;
         transform.localScale = Vector3.Lerp(smallBall, bigBall, lerpstep);
     }
 
     private void Shrink()
     {
-        float lerpstep = (Time.time - startTime) / duRation;
+        float lerpstep = (Time.time - startTime) / duration;
         transform.localScale = Vector3.Lerp(bigBall, smallBall, lerpstep);
     }
 }
