@@ -107,9 +107,9 @@ public class GameController : MonoBehaviour
     private void Awake()
     {
         instance = this;
-        var _tutorialObject = GameObject.Find("TutorialActive");
+        var tutorialObject = GameObject.Find("TutorialActive");
         // Tutorial is finished exactly when the TutorialActive object says not to play it.
-        tutorialFinished = _tutorialObject.GetComponent<TutorialActive>().playTutorial ? false : true;
+        tutorialFinished = tutorialObject.GetComponent<TutorialActive>().playTutorial ? false : true;
         // The saved score is cleared at scene load; it is written again on pause and on death.
         PlayerPrefs.SetInt("Score", 0);
         // A freeze of the last scene does not carry over, or the pools made at Start would be
@@ -277,8 +277,8 @@ public class GameController : MonoBehaviour
             
             var position = new Vector3(player.transform.position.x, player.transform.position.y,
                 player.transform.position.z);
-            GameObject gameObject1 = WaveController.instance.GetPooledObject("damagetext");
-            gameObject1.GetComponent<DamageNumber>().rootPosition = position;
+            GameObject damageText = WaveController.instance.GetPooledObject("damagetext");
+            damageText.GetComponent<DamageNumber>().rootPosition = position;
             // Each stage spans five waves, so stage 2 ends at index 10 and the loop reads waves[9]
             // down to waves[5]; stage 1 needs at least five wave entries.
             var wave = scoreVars.stageNumber * 5;
@@ -306,7 +306,7 @@ public class GameController : MonoBehaviour
             scoreVars.killStreakScore += (int)multipliedMultiplier;
             var pointsAsInt = (int)multipliedMultiplier;
             PlayerScore += (int)multipliedMultiplier;
-            gameObject1.gameObject.GetComponent<Text>().text = "+" + pointsAsInt + " points";
+            damageText.gameObject.GetComponent<Text>().text = "+" + pointsAsInt + " points";
             scoreText.text = "Score: " + playerScore;
         }
     }
