@@ -135,45 +135,42 @@ public class UpgradeSystem : MonoBehaviour {
 	public void chosenUpgrade(int upgrade)
 	{
 		//Saves one of the 2 upgrades which can be chosen at the beginning.
-		Upgrade tmp = tempList[upgrade];
-		float tmpValue = 0;
+		Upgrade chosen = tempList[upgrade];
 
 		if (upgrade == 0)
 		{
 			// Turns the percentage back into a factor: 1.0 + 12 / 100 = 1.12. This is written into
 			// the Upgrade itself, so later rolls build on it until ResetModifiers.
-			tmpValue = tmp.upgradeModifier + (float)randomUpgradeStat1 / 100f;
-			tmp.upgradeModifier = tmpValue;
+			chosen.upgradeModifier += randomUpgradeStat1 / 100f;
 		}
 
 		if (upgrade == 1)
 		{
-			tmpValue = tmp.upgradeModifier + (float)randomUpgradeStat2 / 100f;
-			tmp.upgradeModifier = tmpValue;
+			chosen.upgradeModifier += randomUpgradeStat2 / 100f;
 		}
 
 
 		// Matches on the display name. Any other name changes only the modifier.
-		switch (tmp.upgradeName)
+		switch (chosen.upgradeName)
 		{
 			case "Dash Cooldown":
 				// Scales the default value rather than the current one, so the stored modifier
 				// carries the whole total: default 2 × 0.88 = 1.76.
-				playerStats.dashCooldown = defaultPlayerStats.dashCooldown * tmp.upgradeModifier;
+				playerStats.dashCooldown = defaultPlayerStats.dashCooldown * chosen.upgradeModifier;
 				break;
 			case "Dash Distance":
-				playerStats.dashDistance = defaultPlayerStats.dashDistance * tmp.upgradeModifier;
+				playerStats.dashDistance = defaultPlayerStats.dashDistance * chosen.upgradeModifier;
 				break;
 			case "Health Regen":
-                playerStats.healthRegen = defaultPlayerStats.healthRegen * tmp.upgradeModifier;
+                playerStats.healthRegen = defaultPlayerStats.healthRegen * chosen.upgradeModifier;
 				break;
 			case "Health":
 				// The cast truncates: 95 × 1.05 = 99.75 becomes 99.
-				playerStats.maxHealth = (int)(defaultPlayerStats.maxHealth * tmp.upgradeModifier);
+				playerStats.maxHealth = (int)(defaultPlayerStats.maxHealth * chosen.upgradeModifier);
 				GameController.instance.maxLife = playerStats.maxHealth;
 				break;
 			case "Walking Speed":
-                playerStats.walkingSpeed = defaultPlayerStats.walkingSpeed * tmp.upgradeModifier;
+                playerStats.walkingSpeed = defaultPlayerStats.walkingSpeed * chosen.upgradeModifier;
 				break;
 		}
 
