@@ -245,8 +245,6 @@ public class EnemyBehaviourScript : MonoBehaviour
 
         if (GameController.instance.ScoreMultiplier >= 0)
         {
-            int score = GameController.instance.scoreVars.totalScore;
-
             damageText.gameObject.GetComponent<UnityEngine.UI.Text>().text = "x" + GameController.instance.ScoreMultiplier;
 
             Color sliderColor = UnityEngine.Random.ColorHSV(0f, 1f, 1f, 1f, 0.5f, 1f);

@@ -102,7 +102,7 @@ public class FreezeEnemy : MonoBehaviour
         {
             hitbox.enabled = true;
             GameController.instance.Explode(gameObject.transform.position, killDirection);
-            baseScript.DestroyEnemy(killDirection.eulerAngles.y); ;
+            baseScript.DestroyEnemy(killDirection.eulerAngles.y);
             ExplosionForce();
             killed = false;
             slashSprite.SetActive(false);

@@ -88,12 +88,11 @@ public class PickupBase : MonoBehaviour{
     /// it is.
     /// </summary>
     public Vector3 Vector3Maximize(Vector3 vector) {
-        Vector3 vector2 = vector;
         float maxNumber = 0.0f;
         maxNumber = (vector.x > maxNumber) ? vector.x : maxNumber;
         maxNumber = (vector.y > maxNumber) ? vector.y : maxNumber;
         maxNumber = (vector.z > maxNumber) ? vector.z : maxNumber;
-        if (maxNumber > 0.0f) vector2 /= maxNumber;
-        return vector2;
+        if (maxNumber > 0.0f) vector /= maxNumber;
+        return vector;
     }
 }

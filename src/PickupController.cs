@@ -36,7 +36,7 @@ public class PickupController : MonoBehaviour
                 fix = new Quaternion(-1, 0, 0, 1);
             }
 
-            GameObject newPickup = Instantiate(pick, pos, fix);
+            Instantiate(pick, pos, fix);
             // pickUp is the request flag; clearing it lets FixedUpdate start counting again.
             pickUp = false;
             
