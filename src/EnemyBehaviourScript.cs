@@ -203,7 +203,7 @@ public class EnemyBehaviourScript : MonoBehaviour
 
         // Time.time passes 1 after the first second and Lerp clamps t, so from then on the enemy
         // faces the player at once.
-        transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(direction, new Vector3(0, 1, 0)), Time.time);
+        transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(direction, Vector3.up), Time.time);
         // Movement follows desiredDirection, which is set from outside, not the facing direction.
         rb.velocity = desiredDirection * walkingSpeed;
     }

@@ -81,7 +81,7 @@ public class EnemySamurai : EnemyBehaviourScript
         if (enteringState == true)
         {
             // direction is the one last set in ClosingIn.
-            gameObject.transform.rotation = Quaternion.LookRotation(direction, new Vector3(0, 1, 0));
+            gameObject.transform.rotation = Quaternion.LookRotation(direction, Vector3.up);
             rb.velocity = Vector3.zero;
 
             if (spinningEnemy)
@@ -130,14 +130,14 @@ public class EnemySamurai : EnemyBehaviourScript
         if (enteringState == true)
         {
             RandomEnemySound();
-            gameObject.transform.rotation = Quaternion.LookRotation(direction, new Vector3(0, 1, 0));
+            gameObject.transform.rotation = Quaternion.LookRotation(direction, Vector3.up);
             rb.velocity = Vector3.zero;
             enteringState = false;
         }
 
         animator.SetInteger("animation", 2);
 
-        gameObject.transform.rotation = Quaternion.LookRotation(direction, new Vector3(0, 1, 0));
+        gameObject.transform.rotation = Quaternion.LookRotation(direction, Vector3.up);
         rb.velocity = direction * dashSpeed;
 
         // A charge also ends early on hitting the player or a wall, in the base OnCollisionEnter.
@@ -153,7 +153,7 @@ public class EnemySamurai : EnemyBehaviourScript
         {
             animator.SetInteger("animation", 0);
             RandomEnemySound();
-            gameObject.transform.rotation = Quaternion.LookRotation(direction, new Vector3(0, 1, 0));
+            gameObject.transform.rotation = Quaternion.LookRotation(direction, Vector3.up);
             rb.velocity = Vector3.zero;
             enteringState = false;
         }

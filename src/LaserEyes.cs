@@ -141,7 +141,7 @@ public class LaserEyes : MonoBehaviour
         {
             // Time.time as the lerp factor passes 1 after the first second, so from then on the
             // boss turns to face its direction at once.
-            transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(direction, new Vector3(0, 1f, 0)), Time.time);
+            transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(direction, Vector3.up), Time.time);
             direction = (player.transform.position - transform.position).normalized;
             rb.velocity = direction * bossSpeed;
             if (laserReady && !multidashReady)
@@ -295,7 +295,7 @@ public class LaserEyes : MonoBehaviour
             direction = (player.transform.position - transform.position).normalized;
             lookVector = player.transform.position - transform.position;
             lookVector.y = transform.position.y;
-            gameObject.transform.rotation = Quaternion.LookRotation(direction, new Vector3(0, 1f, 0));
+            gameObject.transform.rotation = Quaternion.LookRotation(direction, Vector3.up);
             rb.velocity = direction * multiDashSpeed;
             yield return new WaitForSeconds(timeBetweenDashes);
         }
@@ -392,8 +392,8 @@ public class LaserEyes : MonoBehaviour
         gameObject.transform.SetPositionAndRotation(spawnPosition, spawnRotation);
         rb.constraints = RigidbodyConstraints.FreezeAll;
         rb.isKinematic = true;
-        rb.velocity = new Vector3(0, 0, 0);
-        rb.angularVelocity = new Vector3(0, 0, 0);
+        rb.velocity = Vector3.zero;
+        rb.angularVelocity = Vector3.zero;
         laserIndicator.SetActive(true);
         prepareTimer = laserPrepTime;
     }
@@ -462,7 +462,7 @@ public class LaserEyes : MonoBehaviour
         direction = (player.transform.position - transform.position).normalized;
         lookVector = player.transform.position - transform.position;
         lookVector.y = transform.position.y;
-        gameObject.transform.rotation = Quaternion.LookRotation(direction, new Vector3(0, 1f, 0));
+        gameObject.transform.rotation = Quaternion.LookRotation(direction, Vector3.up);
         rb.velocity = direction * multiDashSpeed;
     }
 

@@ -236,7 +236,7 @@ public class PlayerBase : MonoBehaviour
         direction = (mouseWorldPos - transform.position).normalized;
         
         //Rotating the player to the targeted mouse position
-        gameObject.transform.rotation = Quaternion.LookRotation(direction, new Vector3(0, 1, 0));
+        gameObject.transform.rotation = Quaternion.LookRotation(direction, Vector3.up);
 
         rb.velocity = direction * playerStats.walkingSpeed;
     }
@@ -293,7 +293,7 @@ public class PlayerBase : MonoBehaviour
         }
 
         //Rotating the player to the targeted mouse position
-        gameObject.transform.rotation =  Quaternion.LookRotation(direction, new Vector3(0, 1, 0));
+        gameObject.transform.rotation =  Quaternion.LookRotation(direction, Vector3.up);
 
         rb.velocity = direction * dashSpeed;
 

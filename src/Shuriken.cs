@@ -47,7 +47,7 @@ public class Shuriken : MonoBehaviour
         for (int i = 0; i <= shurikenAmount; i++)
         {
             float myAngle = id * angle;
-            Vector3 shurikenVelocity = Quaternion.AngleAxis(myAngle, new Vector3(0, 1, 0)) * Vector3.forward;
+            Vector3 shurikenVelocity = Quaternion.AngleAxis(myAngle, Vector3.up) * Vector3.forward;
             GetComponent<Rigidbody>().velocity = shurikenVelocity * velocity;
         }
     }

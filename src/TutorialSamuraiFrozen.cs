@@ -94,7 +94,7 @@ public class TutorialSamuraiFrozen : EnemyBehaviourScript
     {
         if (enteringState)
         {
-            gameObject.transform.rotation = Quaternion.LookRotation(direction, new Vector3(0, 1, 0));
+            gameObject.transform.rotation = Quaternion.LookRotation(direction, Vector3.up);
             rb.velocity = Vector3.zero;
             if (spinningEnemy)
             {
@@ -141,13 +141,13 @@ public class TutorialSamuraiFrozen : EnemyBehaviourScript
         {
 
             RandomEnemySound();
-            gameObject.transform.rotation = Quaternion.LookRotation(direction, new Vector3(0, 1, 0));
+            gameObject.transform.rotation = Quaternion.LookRotation(direction, Vector3.up);
             rb.velocity = Vector3.zero;
             enteringState = false;
         }
 
         animator.SetInteger("animation", 2);
-        gameObject.transform.rotation = Quaternion.LookRotation(direction, new Vector3(0, 1, 0));
+        gameObject.transform.rotation = Quaternion.LookRotation(direction, Vector3.up);
         rb.velocity = direction * dashSpeed;
         // Measured from startPos, so a charge lasts about dashLength / dashSpeed seconds, e.g. 10
         // / 20 = 0.5 s.
@@ -164,7 +164,7 @@ public class TutorialSamuraiFrozen : EnemyBehaviourScript
         {
             animator.SetInteger("animation", 0);
             RandomEnemySound();
-            gameObject.transform.rotation = Quaternion.LookRotation(direction, new Vector3(0, 1, 0));
+            gameObject.transform.rotation = Quaternion.LookRotation(direction, Vector3.up);
             rb.velocity = Vector3.zero;
             enteringState = false;
         }
